@@ -1,0 +1,70 @@
+using System;
+using System.Collections;
+using System.Xml;
+using System.Reflection;
+using log4net;
+
+namespace FeedExpress
+{
+	/// <summary>
+	/// Reads RSS 0.92, the same as 0.91 except for the version check and the channel date.
+	/// </summary>
+	public class Rss092Reader : IRssReader
+	{
+        static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        public Rss092Reader()
+		{
+		}
+
+		public bool canRead(XmlDocument document) 
+		{
+			XmlNode version = document.DocumentElement.Attributes.GetNamedItem("version");
+			// Only the exact string "0.92" matches.
+			if(version != null && version.InnerText == "0.92")
+				return true;
+			else
+				return false;
+		}
+
+		public IDictionary readFeeds(XmlDocument document) 
+		{
+			XmlNodeList nodeList = document.SelectNodes("//rss/channel/item");
+			IDictionary newFeeds = new Hashtable(nodeList.Count);
+			foreach(XmlNode node in nodeList) 
+			{
+				FeedEntry feedEntry = new FeedEntry();
+				feedEntry.title = XmlUtils.getNodeText(node, "title");
+				feedEntry.description = XmlUtils.getNodeText(node, "description");
+				feedEntry.link = XmlUtils.getNodeText(node, "link");
+				feedEntry.publicationDate = DateTime.Now;
+				feedEntry.subject = "";
+				feedEntry.rssGuid = new FeedEntry.RssGuid(feedEntry.link, true);
+				// Keyed by link, so a repeated link makes Add throw and fails the read.
+				newFeeds.Add(feedEntry.link, feedEntry);
+			}
+			return newFeeds;
+		}
+		
+		public ChannelInformation readInformation (XmlDocument document) 
+		{
+			ChannelInformation information = new ChannelInformation();
+			XmlElement rssChannel = document.DocumentElement;
+			information.title = XmlUtils.getNodeText(rssChannel, "//title");
+			information.link = XmlUtils.getNodeText(rssChannel, "//link");
+			information.description = XmlUtils.getNodeText(rssChannel, "//description");
+			information.language = XmlUtils.getNodeText(rssChannel, "//language");
+			information.creator = "";
+			information.rights = "";
+			// The channel date is not read from the document. It is set to read time.
+			information.date = DateTime.Now;
+			information.generatorAgent = "";
+			information.errorReportsTo = "";
+			information.updatePeriod = ChannelInformation.UpdatePeriodEnum.Hour;
+			information.updateFrequency = 1;
+			information.updateBase = DateTime.Now;
+			information.cssStyle = HTMLUtils.readChannelHTMLCSS(information.link);
+			return information;
+        }
+	}
+}
