@@ -9,7 +9,10 @@ namespace FeedExpress
     [Serializable]
     public class BrowserViewConfig
     {
-		public Size controlSize;
+		/// <summary>
+		/// Defaults to the designer's layout for a fresh install.
+		/// </summary>
+		public Size controlSize = new Size(579, 195);
 		public string browserCSSContent = null;
 	}
 }

@@ -108,9 +108,11 @@ namespace FeedExpress
 		/// <param name="objKey">the key of the collection to clear</param>
 		public void clear(ICacheable objKey)
 		{
-			// Throws if the key has never been added, since the lookup returns null.
+			// A key that has never been added has nothing to clear.
 			lock(this) {
-				((IDictionary)mInternalCache[objKey.cacheKey]).Clear();
+				IDictionary entries = (IDictionary)mInternalCache[objKey.cacheKey];
+				if(entries != null)
+					entries.Clear();
 			}
 		}
 	

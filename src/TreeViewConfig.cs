@@ -9,7 +9,10 @@ namespace FeedExpress
     [Serializable]
     public class TreeViewConfig
     {
-		public Size controlSize;
+		/// <summary>
+		/// Defaults to the designer's layout for a fresh install.
+		/// </summary>
+		public Size controlSize = new Size(200, 408);
 		public string selectedNodeTagValue;
 		public Font font;
 	}

@@ -13,11 +13,11 @@ namespace FeedExpress
 	public class ListViewConfig
 	{
 		/// <summary>
-		/// Not initialized here, so columns, fonts and size stay null or zero until set by the
-		/// caller.
+		/// A fresh install has no column widths yet, so the list keeps the designer's widths, and the
+		/// size of the designer's layout. Fonts stay null until set by the caller.
 		/// </summary>
-		public IList columns;
-		public Size controlSize;
+		public IList columns = new ArrayList();
+		public Size controlSize = new Size(581, 112);
 		public int sortByColumn;
 		public SortOrder sortOrder;
 		public Font fontRead;
@@ -30,8 +30,7 @@ namespace FeedExpress
 		/// <returns>The ColumnConfig located at the specified index within the collection, or null if the index is out of range.</returns>
 		public ColumnConfig getColumnConfigByIndex(int index)
 		{
-			// Only the upper bound is checked; a negative index is passed on to the list, and a
-			// null columns list throws here.
+			// Only the upper bound is checked; a negative index is passed on to the list.
 			if(index < columns.Count)
 				return ((ColumnConfig)columns[index]);
 			else 

@@ -11,7 +11,10 @@ namespace FeedExpress
     public class WindowConfig
     {
 		public FormWindowState windowState;
-		public Size windowSize;
+		/// <summary>
+		/// Defaults to the designer's layout for a fresh install.
+		/// </summary>
+		public Size windowSize = new Size(792, 531);
 		public Point windowLocation;
 	}
 }

@@ -1179,6 +1179,11 @@ namespace FeedExpress.UI
 
 		private void OnRefreshFailed(object source, EventArgs args)
 		{
+			if(InvokeRequired)
+			{
+				BeginInvoke(new EventHandler(OnRefreshFailed), new object[] {source, args});
+				return;
+			}
 			Subscription subscription = (Subscription)source;
 			TreeNode node = getNodeByTagValue(subscriptionsRootNode, subscription.cacheKey);
 			node.ImageIndex = SUBSCRIPTION_NORMAL_IMAGE_INDEX;
@@ -1227,11 +1232,16 @@ namespace FeedExpress.UI
 			if(node == SubscriptionTree.SelectedNode)
 			{
 			}
-			SubscriptionTree.Nodes.Remove(node);
+			node.Remove();
 		}
 
 		private void OnRefreshStart(object source, EventArgs args)
 		{
+			if(InvokeRequired)
+			{
+				BeginInvoke(new EventHandler(OnRefreshStart), new object[] {source, args});
+				return;
+			}
 			Subscription subscription = (Subscription)source;
 			TreeNode node = getNodeByTagValue(subscriptionsRootNode, subscription.cacheKey);
 			MainStatusbar.Text = "Refreshing " + subscription.channelInformation.title;
@@ -1246,6 +1256,11 @@ namespace FeedExpress.UI
 
 		private void OnRefreshDone(object source, EventArgs args)
 		{
+			if(InvokeRequired)
+			{
+				BeginInvoke(new EventHandler(OnRefreshDone), new object[] {source, args});
+				return;
+			}
 			try
 			{
 				Subscription subscription = (Subscription)source;
@@ -1268,6 +1283,11 @@ namespace FeedExpress.UI
 
 		private void OnNewFeeds(object source, EventArgs args)
 		{
+			if(InvokeRequired)
+			{
+				BeginInvoke(new EventHandler(OnNewFeeds), new object[] {source, args});
+				return;
+			}
 			Subscription subscription = (Subscription)source;
 			TreeNode node = getNodeByTagValue(subscriptionsRootNode, subscription.cacheKey);
 			if(node != null)
