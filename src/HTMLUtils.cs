@@ -54,6 +54,7 @@ namespace FeedExpress
 				WebResponse res = req.GetResponse();
 				StreamReader r = new StreamReader(res.GetResponseStream());
 				string content = r.ReadToEnd();
+				res.Close();
 				if(log.IsDebugEnabled)
 					log.Debug ("Got HTML content for " + channelHTMLLink);
 
@@ -126,6 +127,7 @@ namespace FeedExpress
 								// The fetched stylesheet is wrapped so callers always get the same
 								// <style> form.
 								string style = "<style type=\"text/css\">" + r.ReadToEnd() + "</style>";
+								res.Close();
 								return style; 
 							}
 						}

@@ -54,6 +54,8 @@ namespace FeedExpress
 		            Stream stream = response.GetResponseStream();
 		
 		            document.Load(stream);
+		            // An open response holds one of the host's few connections.
+		            response.Close();
                         }
 
 			return document;
