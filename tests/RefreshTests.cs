@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Threading;
 using System.Xml;
 using FeedExpress;
@@ -66,6 +67,44 @@ namespace FeedExpress.Tests
 			File.WriteAllText(page, "<html><body>No feed here</body></html>");
 			NetEventArg unknown = TestSupport.refresh(create(new Uri(page).ToString()));
 			Assert.IsType<NotSupportedException>(unknown.exception);
+		}
+
+		[Fact]
+		public void repeatedRefreshesOfAFeedServedOverHttpAllFinish()
+		{
+			// The feed ends with a line break, which the XML reader leaves unread.
+			byte[] feed = System.Text.Encoding.UTF8.GetBytes(File.ReadAllText(new Uri(TestSupport.writeFeed("served", "2.0", "Served", "Entry")).LocalPath) + "\n");
+			HttpListener server = new HttpListener();
+			int port = new Random().Next(20000, 30000);
+			server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			server.Start();
+			new Thread(delegate()
+			{
+				try
+				{
+					while(true)
+					{
+						HttpListenerContext context = server.GetContext();
+						context.Response.ContentLength64 = feed.Length;
+						context.Response.OutputStream.Write(feed, 0, feed.Length);
+						context.Response.Close();
+					}
+				}
+				catch(Exception)
+				{}
+			}).Start();
+			try
+			{
+				// A host serves only two connections at once to one client.
+				Subscription subscription = create("http://127.0.0.1:" + port + "/feed.xml");
+				for(int refresh = 0; refresh < 4; refresh++)
+					Assert.Null(TestSupport.refresh(subscription));
+				Assert.Equal(1, subscription.feedManager.feeds.Count);
+			}
+			finally
+			{
+				server.Close();
+			}
 		}
 
 		[Fact]
