@@ -160,9 +160,9 @@ namespace FeedExpress
 						using (Stream stream = new FileStream(mCacheUri.LocalPath, FileMode.Open))
 						{
 							Hashtable localCacheCopy = (Hashtable)formatter.Deserialize(stream);
-							// The loaded table is wrapped as synchronized, while the fallback
-							// tables are not; callers here also lock the instance.
-							mInternalCache = Hashtable.Synchronized(localCacheCopy);
+							// Callers here lock the instance, so the table needs no synchronized
+							// wrapper, which Mono can't serialize at the next save.
+							mInternalCache = localCacheCopy;
 						}
 					} 
 					catch (Exception ex) 

@@ -65,6 +65,8 @@ namespace FeedExpress.Tests
 			TestSupport.field<ApplicationConfiguration>(form, "appConfig").refreshAllOnStartup = false;
 			form.Close();
 
+			// The next run loads the saved cache and saves it again at its exit.
+			new FeedCache(CacheFactory.getInstance().getCacheHandler().cacheUri).saveCache();
 			Assert.Equal(1, new FeedCache(CacheFactory.getInstance().getCacheHandler().cacheUri).getAll(subscription).Count);
 			form = start();
 			Assert.False(TestSupport.field<ApplicationConfiguration>(form, "appConfig").refreshAllOnStartup);
