@@ -35,6 +35,9 @@ namespace FeedExpress
         public static void executeUrl(string url)
         {
             ProcessStartInfo psI = new ProcessStartInfo(url);
+            // Mono hands no URL to the desktop's opener by itself.
+            if (System.Environment.OSVersion.Platform == System.PlatformID.Unix)
+                psI = new ProcessStartInfo("xdg-open", "\"" + url + "\"");
             psI.UseShellExecute = true;				   
             Process.Start(psI);		
         }

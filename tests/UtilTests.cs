@@ -15,27 +15,32 @@ namespace FeedExpress.Tests
 	public class UtilTests
 	{
 		[Fact]
-		public void openInBrowserHandsTheUrlToTheBrowserFoundOnPath()
+		public void openInBrowserAndSendFeedbackHandTheUrlToTheProgramsFoundOnPath()
 		{
 			string folder = Path.Combine(TestSupport.folder, "path");
 			string record = Path.Combine(folder, "opened.txt");
-			string browser = Path.Combine(folder, "IExplore.exe");
 			Directory.CreateDirectory(folder);
 			File.Delete(record);
-			File.WriteAllText(browser, "#!/bin/sh\necho \"$*\" > \"" + record + "\"\n");
-			Process.Start("chmod", "+x \"" + browser + "\"").WaitForExit();
+			foreach(string program in new string[] {"IExplore.exe", "xdg-open"})
+			{
+				File.WriteAllText(Path.Combine(folder, program), "#!/bin/sh\necho \"" + program + " $#: $1\" >> \"" + record + "\"\n");
+				Process.Start("chmod", "+x \"" + Path.Combine(folder, program) + "\"").WaitForExit();
+			}
+			string mail = "mailto:feedback@feedexpress.example?Subject=FeedExpress (version 0.0.1.247) feedback";
 			string oldPath = Environment.GetEnvironmentVariable("PATH");
 			Environment.SetEnvironmentVariable("PATH", folder + ":" + oldPath);
 			try
 			{
 				Util.showUrlInBrowser(TestSupport.LINK + "entry");
-				TestSupport.pumpUntil(() => File.Exists(record) && File.ReadAllText(record) != "");
+				TestSupport.pumpUntil(() => File.Exists(record) && File.ReadAllLines(record).Length == 1);
+				Util.executeUrl(mail);
+				TestSupport.pumpUntil(() => File.ReadAllLines(record).Length == 2);
 			}
 			finally
 			{
 				Environment.SetEnvironmentVariable("PATH", oldPath);
 			}
-			Assert.Equal(TestSupport.LINK + "entry\n", File.ReadAllText(record));
+			Assert.Equal(new string[] {"IExplore.exe 1: " + TestSupport.LINK + "entry", "xdg-open 1: " + mail}, File.ReadAllLines(record));
 		}
 
 		[Fact]
