@@ -148,7 +148,11 @@ namespace FeedExpress {
 
     public ChannelInformation channelInformation {
       get { return mChannelInfo; }
-      set { mChannelInfo = value; }
+      set {
+        mChannelInfo = value;
+        mChannelInfo.UpdateSettingsChanged += new EventHandler(OnUpdateSettingsChanged);
+        setTimer();
+      }
     }
 
     public string additionalInformation {

@@ -72,27 +72,9 @@ namespace FeedExpress.Tests
 		[Fact]
 		public void repeatedRefreshesOfAFeedServedOverHttpAllFinish()
 		{
-			// The feed ends with a line break, which the XML reader leaves unread.
-			byte[] feed = System.Text.Encoding.UTF8.GetBytes(File.ReadAllText(new Uri(TestSupport.writeFeed("served", "2.0", "Served", "Entry")).LocalPath) + "\n");
-			HttpListener server = new HttpListener();
+			byte[] feed = TestSupport.servedFeed("served");
 			int port = new Random().Next(20000, 30000);
-			server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			server.Start();
-			new Thread(delegate()
-			{
-				try
-				{
-					while(true)
-					{
-						HttpListenerContext context = server.GetContext();
-						context.Response.ContentLength64 = feed.Length;
-						context.Response.OutputStream.Write(feed, 0, feed.Length);
-						context.Response.Close();
-					}
-				}
-				catch(Exception)
-				{}
-			}).Start();
+			HttpListener server = TestSupport.serve(port, delegate(HttpListenerContext context) { TestSupport.send(context, feed); });
 			try
 			{
 				// A host serves only two connections at once to one client.
@@ -105,6 +87,21 @@ namespace FeedExpress.Tests
 			{
 				server.Close();
 			}
+		}
+
+		[Fact]
+		public void loadingTheChannelInformationRunsTheTimerOnTheChannelsUpdatePeriod()
+		{
+			// This channel's ttl says 60 minutes.
+			Subscription subscription = create(TestSupport.writeFeed("timed", "radioland", "Timed", "Entry"));
+			ManualResetEvent loaded = new ManualResetEvent(false);
+			subscription.LoadChannelInformationFromUriDone += delegate { loaded.Set(); };
+			subscription.loadChannelInformationFromUri();
+			Assert.True(loaded.WaitOne(20000));
+			System.Timers.Timer timer = TestSupport.field<System.Timers.Timer>(subscription, "mTimer");
+			Assert.True(timer.Enabled);
+			Assert.Equal(60 * 60 * 1000.0, timer.Interval);
+			timer.Enabled = false;
 		}
 
 		[Fact]

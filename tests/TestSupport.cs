@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -66,6 +67,42 @@ namespace FeedExpress.Tests
 			string path = Path.Combine(folder, name + ".xml");
 			File.WriteAllText(path, xml);
 			return new Uri(path).ToString();
+		}
+
+		/// <summary>
+		/// Answers every request to the port, on a thread of its own, until the server is closed.
+		/// </summary>
+		internal static HttpListener serve(int port, Action<HttpListenerContext> answer)
+		{
+			HttpListener server = new HttpListener();
+			server.Prefixes.Add("http://*:" + port + "/");
+			server.Start();
+			new Thread(delegate()
+			{
+				try
+				{
+					while(true)
+						answer(server.GetContext());
+				}
+				catch(Exception)
+				{}
+			}).Start();
+			return server;
+		}
+
+		/// <summary>
+		/// The feed file's text with a line break after it, which the XML reader leaves unread.
+		/// </summary>
+		internal static byte[] servedFeed(string name)
+		{
+			return Encoding.UTF8.GetBytes(File.ReadAllText(new Uri(writeFeed(name, "2.0", "Served", "Entry")).LocalPath) + "\n");
+		}
+
+		internal static void send(HttpListenerContext context, byte[] body)
+		{
+			context.Response.ContentLength64 = body.Length;
+			context.Response.OutputStream.Write(body, 0, body.Length);
+			context.Response.Close();
 		}
 
 		/// <summary>
