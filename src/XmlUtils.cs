@@ -77,10 +77,7 @@ namespace FeedExpress
 				if (log.IsDebugEnabled) log.Debug("Creating new WebRequest for Uri " + uri.ToString() + " over proxy server " + webProxySetting.Address);
 
 				if (proxyCredentials != null)
-				{
-					webProxySetting.Credentials = new CredentialCache();
-					((CredentialCache)webProxySetting.Credentials).Add(new Uri(uri.Host + ":" + uri.Port), "Basic", proxyCredentials); 
-				}
+					webProxySetting.Credentials = proxyCredentials;
 
 				request.Proxy = webProxySetting;
 			}

@@ -165,27 +165,48 @@ namespace FeedExpress.Tests
 		public void aSavedProxyTimeoutAndWindowsStartReachTheNextStart()
 		{
 			TestSupport.freshInstall();
+			int port = new Random().Next(30000, 40000);
+			byte[] feed = TestSupport.servedFeed("proxied");
+			string login = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("reader:secret"));
+			// A request to the proxy names the whole URL; one to this host itself names its path.
+			System.Net.HttpListener proxy = TestSupport.serve(port, delegate(System.Net.HttpListenerContext context)
+			{
+				if(context.Request.RawUrl.StartsWith("/") || context.Request.Headers["Proxy-Authorization"] == login)
+					TestSupport.send(context, feed);
+				else
+				{
+					context.Response.StatusCode = 407;
+					context.Response.AddHeader("Proxy-Authenticate", "Basic realm=\"proxy\"");
+					context.Response.Close();
+				}
+			});
 			ApplicationConfiguration config = new ApplicationConfiguration();
 			config.refreshAllOnStartup = false;
 			config.startOnWindowsStartup = true;
 			config.connectionConfig.connectionTimeout = 5000;
 			config.connectionConfig.useProxy = true;
 			config.connectionConfig.proxyConfig.address = "127.0.0.1";
-			config.connectionConfig.proxyConfig.port = 3128;
+			config.connectionConfig.proxyConfig.port = port;
+			config.connectionConfig.proxyConfig.userName = "reader";
+			config.connectionConfig.proxyConfig.password = "secret";
 			ApplicationConfigurationFactory.saveConfiguration(config);
 			try
 			{
 				FeedExpressMainForm form = start();
 				Assert.Equal(5000, XmlUtils.timeOutMilliseconds);
-				Assert.True(XmlUtils.useProxy);
-				Assert.Equal(new Uri("http://127.0.0.1:3128/"), XmlUtils.webProxySetting.Address);
+				Assert.Equal(new Uri("http://127.0.0.1:" + port + "/"), XmlUtils.webProxySetting.Address);
+				Assert.Equal("Served", XmlUtils.loadXml(new Uri("http://feeds.example/feed.xml")).SelectSingleNode("//channel/title").InnerText);
+				// Local addresses bypass the proxy.
+				Assert.Equal("Served", XmlUtils.loadXml(new Uri("http://127.0.0.1:" + port + "/feed.xml")).SelectSingleNode("//channel/title").InnerText);
 				RegistryKey run = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
 				Assert.Equal(Application.ExecutablePath, run.GetValue("FeedExpress"));
 				form.Close();
 			}
 			finally
 			{
+				proxy.Close();
 				XmlUtils.useProxy = false;
+				XmlUtils.proxyCredentials = null;
 				XmlUtils.timeOutMilliseconds = 60000;
 				RegistryUtil.removeProgramFromRun("FeedExpress");
 			}

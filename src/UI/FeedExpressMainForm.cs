@@ -1365,8 +1365,7 @@ namespace FeedExpress.UI
 				{
 					System.Net.NetworkCredential credentials = new System.Net.NetworkCredential(
 						appConfig.connectionConfig.proxyConfig.userName, 
-						appConfig.connectionConfig.proxyConfig.password, 
-						"domain");
+						appConfig.connectionConfig.proxyConfig.password);
 					XmlUtils.proxyCredentials = credentials;
 					XmlUtils.webProxySetting = new System.Net.WebProxy(proxyURL, appConfig.connectionConfig.proxyConfig.bypassLocalAddresses);
 				}
