@@ -57,9 +57,9 @@ namespace FeedExpress
 				feedEntry.subject = XmlUtils.getNodeText (__node, "dc:subject", __namespaceManager);
 				feedEntry.creator = XmlUtils.getNodeText (__node, "dc:creator", __namespaceManager);
 				feedEntry.rssGuid = new FeedEntry.RssGuid (feedEntry.link, true);
-				// Entries are keyed by link. Two items with the same link make Add throw, which
-				// fails the whole read.
-				newFeeds.Add (feedEntry.link, feedEntry);
+				// Entries are keyed by link. Two items with the same link are kept as one entry,
+				// the last of them.
+				newFeeds [feedEntry.link] = feedEntry;
 			}
 			return newFeeds;
 		}

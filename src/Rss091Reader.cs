@@ -41,9 +41,9 @@ namespace FeedExpress
 				feedEntry.publicationDate = DateTime.Now;
 				feedEntry.subject = "";
 				feedEntry.rssGuid = new FeedEntry.RssGuid(feedEntry.link, true);
-				// Keyed by link, so a repeated link throws on Add. Items with no link are all
-				// keyed by the same value.
-				newFeeds.Add(feedEntry.link, feedEntry);
+				// Keyed by link, so items that repeat a link, or that have none, are kept as one
+				// entry: the last of them.
+				newFeeds[feedEntry.link] = feedEntry;
 			}
 			return newFeeds;
 		}

@@ -40,8 +40,8 @@ namespace FeedExpress
 				feedEntry.publicationDate = DateTime.Now;
 				feedEntry.subject = "";
 				feedEntry.rssGuid = new FeedEntry.RssGuid(feedEntry.link, true);
-				// Keyed by link, so a repeated link makes Add throw and fails the read.
-				newFeeds.Add(feedEntry.link, feedEntry);
+				// Keyed by link, so items that repeat a link are kept as one entry: the last of them.
+				newFeeds[feedEntry.link] = feedEntry;
 			}
 			return newFeeds;
 		}

@@ -79,9 +79,9 @@ namespace FeedExpress
 					feedEntry.link = feedEntry.rssGuid.guid;
 
 				// An entry with neither link nor guid can't be keyed and is skipped with a log
-				// entry. A repeated link still throws on Add.
+				// entry. Entries that repeat a link are kept as one, the last of them.
 				if(feedEntry.link != "")
-					newFeeds.Add (feedEntry.link, feedEntry);
+					newFeeds [feedEntry.link] = feedEntry;
 				else
 					log.Error ("Error adding entry " + feedEntry.ToString() + " since link is empty");
 			}

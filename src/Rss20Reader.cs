@@ -34,8 +34,8 @@ namespace FeedExpress {
     }
 
     /// <summary>
-    /// Returns items keyed by their link; two items with the same link make Hashtable.Add throw, as
-    /// does an item with no link if getNodeText yields null.
+    /// Returns items keyed by their link; items with the same link, or with none, are kept as one
+    /// entry, the last of them.
     /// </summary>
     public System.Collections.IDictionary readFeeds(XmlDocument document) {
       // Prefixes must be registered on the manager before any "dc:" or "sy:" XPath is evaluated,
@@ -67,7 +67,7 @@ namespace FeedExpress {
         } else {
           log.Error("Couldn't read Feed GUID");
         }
-        collection.Add(feedEntry.link, feedEntry);
+        collection[feedEntry.link] = feedEntry;
       }
       return collection;
     }

@@ -26,7 +26,8 @@ namespace FeedExpress.Tests
 		[InlineData("radioland", typeof(Rss20RadioLandReader))]
 		public void refreshReadsEachFormatWithItsReaderIntoTheCache(string format, Type readerType)
 		{
-			string url = TestSupport.writeFeed("format" + format, format, "Channel " + format, "First entry", "Second entry");
+			// An entry that repeats a link is kept once.
+			string url = TestSupport.writeFeed("format" + format, format, "Channel " + format, "First entry", "Second entry", "Second entry");
 			Subscription subscription = create(url);
 			Assert.Null(TestSupport.refresh(subscription));
 
