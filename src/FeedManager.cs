@@ -21,8 +21,8 @@ namespace FeedExpress
 		private IRssReader mRssReader = null;
 		private ICache mCache;
 		/// <summary>
-		/// Synchronized because the pool thread clears it while the UI may read it. A refresh later
-		/// swaps in the reader's plain Hashtable instead.
+		/// Synchronized because the pool thread clears it while the UI may read it. A refresh puts
+		/// the reader's entries into a new synchronized table.
 		/// </summary>
 		private IDictionary mNewFeedsSinceLastRefresh = Hashtable.Synchronized (new Hashtable());
 		private Subscription mSubscription;
@@ -172,11 +172,11 @@ namespace FeedExpress
 			if (RefreshStart != null)
 				RefreshStart (this.mSubscription, EventArgs.Empty);
 
-			Uri feedUri = new Uri(subscription.url);
-
 			XmlDocument doc = null;
 			try 
 			{
+				// A malformed address fails here, as a feed that can't be read.
+				Uri feedUri = new Uri(subscription.url);
 				doc = XmlUtils.loadXml (feedUri);
 			} 
 			catch(System.Net.WebException ex)
@@ -252,19 +252,34 @@ namespace FeedExpress
 					log.Debug ("<--- Url: " + subscription.url + ": Got new IRssReader (" + mRssReader.GetType().FullName + ") --->");
 			}
 			
-			IDictionary newfeeds = mRssReader.readFeeds(doc);
-			// Entries from the reader need the back-reference before going into the cache.
-			foreach (FeedEntry feed in newfeeds.Values)
-				feed.subscription = this.mSubscription;
-
+			IDictionary newfeeds;
 			bool hasAddedNew = false;
-			// updateAll reports whether anything new was added, and that alone decides whether
-			// NewFeeds fires.
-			if (mCache.updateAll (this.subscription, newfeeds) == true) 
+			try
 			{
-				hasAddedNew = true;
+				newfeeds = mRssReader.readFeeds(doc);
+				// Entries from the reader need the back-reference before going into the cache.
+				foreach (FeedEntry feed in newfeeds.Values)
+					feed.subscription = this.mSubscription;
+
+				// updateAll reports whether anything new was added, and that alone decides whether
+				// NewFeeds fires.
+				if (mCache.updateAll (this.subscription, newfeeds) == true) 
+				{
+					hasAddedNew = true;
+				}
 			}
-			this.mNewFeedsSinceLastRefresh = newfeeds;
+			catch (Exception ex)
+			{
+				if(log.IsDebugEnabled)
+					log.Debug ("<--- Url: " + subscription.url + ": IRssReader (" + mRssReader.GetType().FullName + ") failed to read the feeds. Reason: " + ex.Message + " --->", ex);
+				lock (this) {
+					mIsRefreshing = false;
+				}
+				if(RefreshFailed != null)
+					RefreshFailed (mSubscription, new NetEventArg(ex));
+				return;
+			}
+			this.mNewFeedsSinceLastRefresh = Hashtable.Synchronized (new Hashtable(newfeeds));
 			
 			if(log.IsDebugEnabled)
 				log.Debug ("<--- DONE! Url: " + subscription.url + ": Got new IRssReader (" + mRssReader.GetType().FullName + ") --->");

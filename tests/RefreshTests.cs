@@ -68,6 +68,11 @@ namespace FeedExpress.Tests
 			File.WriteAllText(page, "<html><body>No feed here</body></html>");
 			NetEventArg unknown = TestSupport.refresh(create(new Uri(page).ToString()));
 			Assert.IsType<NotSupportedException>(unknown.exception);
+
+			// A malformed address fails each refresh, the second one too.
+			Subscription malformed = create("feeds.example/rss");
+			Assert.IsType<UriFormatException>(TestSupport.refresh(malformed).exception);
+			Assert.IsType<UriFormatException>(TestSupport.refresh(malformed).exception);
 		}
 
 		[Fact]
