@@ -53,9 +53,16 @@ namespace FeedExpress
 
 		            Stream stream = response.GetResponseStream();
 		
-		            document.Load(stream);
-		            // An open response holds one of the host's few connections.
-		            response.Close();
+		            try
+		            {
+		                document.Load(stream);
+		            }
+		            finally
+		            {
+		                // An open response holds one of the host's few connections, also when
+		                // the document can't be read.
+		                response.Close();
+		            }
                         }
 
 			return document;

@@ -79,11 +79,20 @@ namespace FeedExpress.Tests
 		public void repeatedRefreshesOfAFeedServedOverHttpAllFinish()
 		{
 			byte[] feed = TestSupport.servedFeed("served");
+			byte[] broken = new byte[feed.Length / 2];
+			Array.Copy(feed, broken, broken.Length);
 			int port = new Random().Next(20000, 30000);
-			HttpListener server = TestSupport.serve(port, delegate(HttpListenerContext context) { TestSupport.send(context, feed); });
+			HttpListener server = TestSupport.serve(port, delegate(HttpListenerContext context)
+			{
+				TestSupport.send(context, context.Request.RawUrl == "/broken.xml" ? broken : feed);
+			});
 			try
 			{
-				// A host serves only two connections at once to one client.
+				// A host serves only two connections at once to one client, also after feeds that
+				// can't be read.
+				Subscription cut = create("http://127.0.0.1:" + port + "/broken.xml");
+				for(int refresh = 0; refresh < 3; refresh++)
+					Assert.IsType<XmlException>(TestSupport.refresh(cut).exception);
 				Subscription subscription = create("http://127.0.0.1:" + port + "/feed.xml");
 				for(int refresh = 0; refresh < 4; refresh++)
 					Assert.Null(TestSupport.refresh(subscription));
