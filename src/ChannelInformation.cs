@@ -237,19 +237,19 @@ namespace FeedExpress
 		/// <returns>The hash-code.</returns>
 		public override int GetHashCode()
 		{
-			// Combines the same fields Equals compares, so equal objects hash alike; any null
-			// string field makes this throw.
+			// Combines the same fields Equals compares, so equal objects hash alike; a null string
+			// field, such as an element the feed omits, counts as 0.
 			int result = 17;
 			
-			result = 37 * result + this.creator.GetHashCode();
+			result = 37 * result + (this.creator == null ? 0 : this.creator.GetHashCode());
 			result = 37 * result + this.date.GetHashCode();
-			result = 37 * result + this.description.GetHashCode();
-			result = 37 * result + this.errorReportsTo.GetHashCode();
-			result = 37 * result + this.generatorAgent.GetHashCode();
-			result = 37 * result + this.language.GetHashCode();
-			result = 37 * result + this.link.GetHashCode();
-			result = 37 * result + this.rights.GetHashCode();
-			result = 37 * result + this.title.GetHashCode();
+			result = 37 * result + (this.description == null ? 0 : this.description.GetHashCode());
+			result = 37 * result + (this.errorReportsTo == null ? 0 : this.errorReportsTo.GetHashCode());
+			result = 37 * result + (this.generatorAgent == null ? 0 : this.generatorAgent.GetHashCode());
+			result = 37 * result + (this.language == null ? 0 : this.language.GetHashCode());
+			result = 37 * result + (this.link == null ? 0 : this.link.GetHashCode());
+			result = 37 * result + (this.rights == null ? 0 : this.rights.GetHashCode());
+			result = 37 * result + (this.title == null ? 0 : this.title.GetHashCode());
 			result = 37 * result + this.updateBase.GetHashCode();
 			result = 37 * result + this.updateFrequency;
 			result = 37 * result + this.updatePeriod.GetHashCode();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Net;
 using System.Threading;
@@ -36,7 +37,10 @@ namespace FeedExpress.Tests
 			FeedEntry entry = (FeedEntry)subscription.feedManager.feeds[TestSupport.LINK + "First%20entry"];
 			Assert.Equal("First entry", entry.title);
 			Assert.Equal("About First entry", entry.description);
-			Assert.Equal("Channel " + format, subscription.feedManager.IRssReader.readInformation(XmlUtils.loadXml(new Uri(url))).title);
+			ChannelInformation information = subscription.feedManager.IRssReader.readInformation(XmlUtils.loadXml(new Uri(url)));
+			Assert.Equal("Channel " + format, information.title);
+			// The channel information of each format can be kept in a hash table.
+			Assert.True(new Hashtable {{information, url}}.ContainsKey(information));
 		}
 
 		[Fact]
