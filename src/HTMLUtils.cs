@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.IO;
+using Ganss.Xss;
 
 namespace FeedExpress
 {
@@ -40,6 +41,17 @@ namespace FeedExpress
 		{
 			//replace all &nbsp and the like
 			return htmlDecode(removeHTMLTags(input));
+		}
+
+		/// <summary>
+		/// Drops scripts, event attributes and other active content from an HTML document written
+		/// from a feed, its style blocks included, and keeps what only displays.
+		/// </summary>
+		public static string removeActiveContent(string html)
+		{
+			HtmlSanitizer sanitizer = new HtmlSanitizer();
+			sanitizer.AllowedTags.Add("style");
+			return sanitizer.SanitizeDocument(html);
 		}
 
 		/// <summary>

@@ -96,6 +96,19 @@ namespace FeedExpress.Tests
 			list.Items[0].Selected = false;
 			list.Items[1].Selected = true;
 			Assert.Equal("Reading (1/2)", node.Text);
+
+			// An entry's scripts and event attributes don't reach the pane; its markup does.
+			TreeNode active = nodeOf(form, subscribe(form, "active", "Active", "Script &lt;script&gt;alert(1)&lt;/script&gt;&lt;b onclick=&quot;alert(2)&quot;&gt;bold&lt;/b&gt;"));
+			TestSupport.field<TreeView>(form, "SubscriptionTree").SelectedNode = active;
+			list.Items[0].Selected = true;
+			TestSupport.pumpUntil(() => pane.Text.IndexOf("About Script") != -1);
+			Assert.Contains("<b>bold</b>", pane.Text);
+			Assert.DoesNotContain("alert", pane.Text);
+
+			// The root shows no entry, and its blank page stays blank.
+			TestSupport.field<TreeView>(form, "SubscriptionTree").SelectedNode = node.Parent;
+			TestSupport.call(form, "webBrowser_DocumentComplete", TestSupport.field<Control>(form, "webBrowser"), new AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEvent());
+			Assert.Equal("", pane.Text);
 			form.Close();
 		}
 

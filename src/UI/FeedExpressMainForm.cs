@@ -1864,7 +1864,8 @@ namespace FeedExpress.UI
 			{
 				// We only want to render the HTML in the document the first time, since it would otherwise
 				// appear twice as event when generating the HTML for the first time :-(
-				if(mHasDisplayedFeedInWebBrowser == false)
+				// With no entry shown (showFeed(null)) the blank page stays blank.
+				if(mHasDisplayedFeedInWebBrowser == false && this.mLastViewedFeed != null)
 				{
 					mHasDisplayedFeedInWebBrowser = true;
 					mshtml.IHTMLDocument2 doc = (mshtml.IHTMLDocument2)webBrowser.Document;
@@ -1880,7 +1881,7 @@ namespace FeedExpress.UI
 						sb.Append("</head><body>");
 						sb.Append(feed.description);
 						sb.Append("<body></html>");
-						object[] args = {sb.ToString()};
+						object[] args = {HTMLUtils.removeActiveContent(sb.ToString())};
 						doc.write(args);
 					}
 					catch(Exception ex)
