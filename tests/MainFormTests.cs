@@ -171,6 +171,15 @@ namespace FeedExpress.Tests
 			TestSupport.click(form, "mainMenuRefreshAllSubscriptions_Click");
 			TestSupport.pumpUntil(() => errorList.Items.Count == 2);
 			Assert.True(errors.Visible);
+
+			// A subscription deleted before the window handles its failure is still listed.
+			System.Threading.ManualResetEvent failed = new System.Threading.ManualResetEvent(false);
+			TestSupport.field<SubscriptionManager>(form, "manager").RefreshFailed += delegate { failed.Set(); };
+			TestSupport.click(form, "mainMenuRefreshAllSubscriptions_Click");
+			Assert.True(failed.WaitOne(20000));
+			TestSupport.field<TreeView>(form, "SubscriptionTree").SelectedNode = nodeOf(form, subscription);
+			TestSupport.click(form, "mainMenuDeleteSubscription_Click");
+			TestSupport.pumpUntil(() => errorList.Items.Count == 3);
 			form.Close();
 		}
 

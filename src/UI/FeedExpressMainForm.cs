@@ -1186,9 +1186,14 @@ namespace FeedExpress.UI
 			}
 			Subscription subscription = (Subscription)source;
 			TreeNode node = getNodeByTagValue(subscriptionsRootNode, subscription.cacheKey);
-			node.ImageIndex = SUBSCRIPTION_NORMAL_IMAGE_INDEX;
-			node.SelectedImageIndex = SUBSCRIPTION_NORMAL_IMAGE_INDEX;
-			node.NodeFont = appConfig.lookAndFeelConfig.treeViewConfig.font;
+			if(node != null)
+			{
+				node.ImageIndex = SUBSCRIPTION_NORMAL_IMAGE_INDEX;
+				node.SelectedImageIndex = SUBSCRIPTION_NORMAL_IMAGE_INDEX;
+				node.NodeFont = appConfig.lookAndFeelConfig.treeViewConfig.font;
+			}
+			else
+				log.Error("Couldn't find subscription tree node for subscription " + subscription.cacheKey);
 			NetEventArg eventArg = (NetEventArg)args;
 			if(appConfig.showErrorScreenOnError == true)
 			{
