@@ -211,6 +211,7 @@ namespace FeedExpress.Tests
 			config.connectionConfig.proxyConfig.port = port;
 			config.connectionConfig.proxyConfig.userName = "reader";
 			config.connectionConfig.proxyConfig.password = "secret";
+			config.connectionConfig.proxyConfig.bypassList = "bypassed\\.example";
 			ApplicationConfigurationFactory.saveConfiguration(config);
 			try
 			{
@@ -218,7 +219,8 @@ namespace FeedExpress.Tests
 				Assert.Equal(5000, XmlUtils.timeOutMilliseconds);
 				Assert.Equal(new Uri("http://127.0.0.1:" + port + "/"), XmlUtils.webProxySetting.Address);
 				Assert.Equal("Served", XmlUtils.loadXml(new Uri("http://feeds.example/feed.xml")).SelectSingleNode("//channel/title").InnerText);
-				// Local addresses bypass the proxy.
+				// Local addresses and those of the bypass list bypass the proxy.
+				Assert.True(XmlUtils.webProxySetting.IsBypassed(new Uri("http://bypassed.example/feed.xml")));
 				Assert.Equal("Served", XmlUtils.loadXml(new Uri("http://127.0.0.1:" + port + "/feed.xml")).SelectSingleNode("//channel/title").InnerText);
 				RegistryKey run = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
 				Assert.Equal(Application.ExecutablePath, run.GetValue("FeedExpress"));

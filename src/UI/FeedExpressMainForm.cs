@@ -1357,14 +1357,14 @@ namespace FeedExpress.UI
 			if(appConfig.connectionConfig.useProxy == true)
 			{
 				char[] splitter = {';'};
-				string[] bypassList = appConfig.connectionConfig.proxyConfig.bypassList.Split(splitter);
+				string[] bypassList = appConfig.connectionConfig.proxyConfig.bypassList.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
 				string proxyURL = @"http://" + appConfig.connectionConfig.proxyConfig.address + ":" + appConfig.connectionConfig.proxyConfig.port;
 				if(log.IsDebugEnabled)
 					log.Debug("Setting proxy url to " + proxyURL);
 				if(appConfig.connectionConfig.proxyConfig.userName == "" && appConfig.connectionConfig.proxyConfig.password == "")
 				{
 					XmlUtils.proxyCredentials = null;
-					XmlUtils.webProxySetting = new System.Net.WebProxy(proxyURL, appConfig.connectionConfig.proxyConfig.bypassLocalAddresses);
+					XmlUtils.webProxySetting = new System.Net.WebProxy(proxyURL, appConfig.connectionConfig.proxyConfig.bypassLocalAddresses, bypassList);
 				}
 				else
 				{
@@ -1372,7 +1372,7 @@ namespace FeedExpress.UI
 						appConfig.connectionConfig.proxyConfig.userName, 
 						appConfig.connectionConfig.proxyConfig.password);
 					XmlUtils.proxyCredentials = credentials;
-					XmlUtils.webProxySetting = new System.Net.WebProxy(proxyURL, appConfig.connectionConfig.proxyConfig.bypassLocalAddresses);
+					XmlUtils.webProxySetting = new System.Net.WebProxy(proxyURL, appConfig.connectionConfig.proxyConfig.bypassLocalAddresses, bypassList);
 				}
 			}
 			if(appConfig.startOnWindowsStartup)
