@@ -82,8 +82,8 @@ namespace FeedExpress
 			information.link = XmlUtils.getNodeText (__node, "__defns:link", __namespaceManager);
 			information.description = XmlUtils.getNodeText (__node, "__defns:description", __namespaceManager);
 			information.language = XmlUtils.getNodeText (__node, "__defns:language", __namespaceManager);
-			information.creator = XmlUtils.getNodeText (__node, "__defns:webMaster", __namespaceManager);
-			information.date = XmlUtils.getNodeDateTime (__node, "__defns:pubDate", __namespaceManager);
+			information.creator = XmlUtils.getNodeText (__node, "dc:creator", __namespaceManager);
+			information.date = XmlUtils.getNodeDateTime (__node, "dc:date", __namespaceManager);
 			XmlNode __generatorAgentNode = __node.SelectSingleNode ("admin:generatorAgent", __namespaceManager);
 			information.generatorAgent = XmlUtils.getAttributeValue (__generatorAgentNode, "resource", "http://www.w3.org/1999/02/22-rdf-syntax-ns#");
 			// This format gives no update schedule here, so an hourly default is used.
