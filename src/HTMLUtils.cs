@@ -79,10 +79,9 @@ namespace FeedExpress
 					startPos = lowerCase.IndexOf("<style type='text/css'>");
 				if(startPos != -1)
 				{
-					// This is the first </style> in the page, so only the first style block is
-					// kept. If the first close tag comes before startPos, Substring throws and the
-					// catch returns "".
-					int endPos = lowerCase.IndexOf("</style>");
+					// This is the first </style> after the text/css block's start, so only that
+					// block is kept.
+					int endPos = lowerCase.IndexOf("</style>", startPos);
 					if(endPos != -1)
 					{
 						if(log.IsDebugEnabled)
@@ -125,10 +124,8 @@ namespace FeedExpress
 								//a bit backwards, but check to see if the string contains http://
 								if(cssLink.ToLower().IndexOf("http://") == -1)
 								{
-									// doesn't contain, append the folder from the root html
-									endPos = channelHTMLLink.LastIndexOf('/');
-									if(endPos != -1)
-										cssLink = channelHTMLLink.Substring(0, endPos + 1) + cssLink;
+									// doesn't contain, resolve it against the address of the root html
+									cssLink = new Uri(new Uri(channelHTMLLink), cssLink).ToString();
 								}
 								if(log.IsDebugEnabled)
 									log.Debug ("Found stylesheet href " + cssLink + " for " + channelHTMLLink);
