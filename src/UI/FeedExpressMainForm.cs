@@ -1511,7 +1511,7 @@ namespace FeedExpress.UI
 					if(subscription == null)
 					{
 						log.Error("Couldn't find subscription from tag " + n.Tag);
-						return;
+						continue;
 					}
 					subscription.feedManager.markAllAsRead();
 					this.updateSubscriptionText(subscription, n);
@@ -1519,6 +1519,8 @@ namespace FeedExpress.UI
 					n.SelectedImageIndex = SUBSCRIPTION_NORMAL_IMAGE_INDEX;
 					n.NodeFont = appConfig.lookAndFeelConfig.treeViewConfig.font;
 				}
+				// The root has no tag of its own.
+				return;
 			}
 			string tag = (string)node.Tag;
 			if(tag == null)
@@ -1549,7 +1551,7 @@ namespace FeedExpress.UI
 					if(subscription == null)
 					{
 						log.Error("Couldn't find subscription from tag " + n.Tag);
-						return;
+						continue;
 					}
 					subscription.feedManager.markAllAsUnRead();
 					updateSubscriptionText(subscription, n);
@@ -1557,6 +1559,8 @@ namespace FeedExpress.UI
 					n.SelectedImageIndex = SUBSCRIPTION_NORMAL_IMAGE_INDEX;
 					n.NodeFont = appConfig.lookAndFeelConfig.treeViewConfig.font;
 				}
+				// The root has no tag of its own.
+				return;
 			}
 			string tag = (string)node.Tag;
 			if(tag == null)
@@ -1776,6 +1780,7 @@ namespace FeedExpress.UI
 					log.Error("Add new subscription", ex);
 				}
 			}
+			subscriptionForm.Dispose();
 		}
 
 		/// <summary>
