@@ -150,6 +150,7 @@ namespace FeedExpress {
       get { return mChannelInfo; }
       set {
         mChannelInfo = value;
+        mChannelInfo.subscription = this;
         mChannelInfo.UpdateSettingsChanged += new EventHandler(OnUpdateSettingsChanged);
         setTimer();
       }
