@@ -35,27 +35,27 @@ namespace FeedExpress
 
 		public IDictionary readFeeds(XmlDocument document) 
 		{
-			XmlNamespaceManager __namespaceManager = new XmlNamespaceManager (document.NameTable);
-			__namespaceManager.AddNamespace ("dc", "http://purl.org/dc/elements/1.1/");
-			__namespaceManager.AddNamespace ("sy", "http://purl.org/rss/1.0/modules/syndication/");
-			__namespaceManager.AddNamespace ("admin", "http://webns.net/mvcb/");
-			__namespaceManager.AddNamespace ("rdf", "http://www.w3.org/1999/02/22-rdf-syntax-ns#");
+			XmlNamespaceManager namespaceManager = new XmlNamespaceManager (document.NameTable);
+			namespaceManager.AddNamespace ("dc", "http://purl.org/dc/elements/1.1/");
+			namespaceManager.AddNamespace ("sy", "http://purl.org/rss/1.0/modules/syndication/");
+			namespaceManager.AddNamespace ("admin", "http://webns.net/mvcb/");
+			namespaceManager.AddNamespace ("rdf", "http://www.w3.org/1999/02/22-rdf-syntax-ns#");
 			// XPath ignores the default namespace, so "__defns" is the prefix the queries actually
 			// use for the RSS 1.0 namespace.
-			__namespaceManager.AddNamespace (String.Empty, "http://purl.org/rss/1.0/");
-			__namespaceManager.AddNamespace ("__defns", "http://purl.org/rss/1.0/");
+			namespaceManager.AddNamespace (String.Empty, "http://purl.org/rss/1.0/");
+			namespaceManager.AddNamespace ("__defns", "http://purl.org/rss/1.0/");
 			// "//" matches items anywhere, since in RDF they sit beside the channel element.
-			XmlNodeList __nodeList = document.DocumentElement.SelectNodes ("//__defns:item", __namespaceManager);
-			IDictionary newFeeds = new Hashtable (__nodeList.Count);
-			foreach (XmlNode __node in __nodeList) 
+			XmlNodeList nodeList = document.DocumentElement.SelectNodes ("//__defns:item", namespaceManager);
+			IDictionary newFeeds = new Hashtable (nodeList.Count);
+			foreach (XmlNode node in nodeList) 
 			{
 				FeedEntry feedEntry = new FeedEntry();
-				feedEntry.title = XmlUtils.getNodeText (__node, "__defns:title", __namespaceManager);
-				feedEntry.description = XmlUtils.getNodeText (__node, "__defns:description", __namespaceManager);
-				feedEntry.link = XmlUtils.getNodeText (__node, "__defns:link", __namespaceManager);
-				feedEntry.publicationDate = XmlUtils.getNodeDateTime (__node, "dc:date", __namespaceManager);
-				feedEntry.subject = XmlUtils.getNodeText (__node, "dc:subject", __namespaceManager);
-				feedEntry.creator = XmlUtils.getNodeText (__node, "dc:creator", __namespaceManager);
+				feedEntry.title = XmlUtils.getNodeText (node, "__defns:title", namespaceManager);
+				feedEntry.description = XmlUtils.getNodeText (node, "__defns:description", namespaceManager);
+				feedEntry.link = XmlUtils.getNodeText (node, "__defns:link", namespaceManager);
+				feedEntry.publicationDate = XmlUtils.getNodeDateTime (node, "dc:date", namespaceManager);
+				feedEntry.subject = XmlUtils.getNodeText (node, "dc:subject", namespaceManager);
+				feedEntry.creator = XmlUtils.getNodeText (node, "dc:creator", namespaceManager);
 				feedEntry.rssGuid = new FeedEntry.RssGuid (feedEntry.link, true);
 				// Entries are keyed by link. Two items with the same link are kept as one entry,
 				// the last of them.
@@ -66,26 +66,26 @@ namespace FeedExpress
 
 		public ChannelInformation readInformation (XmlDocument document) 
 		{
-			XmlNamespaceManager __namespaceManager = new XmlNamespaceManager (document.NameTable);
-			__namespaceManager.AddNamespace ("dc", "http://purl.org/dc/elements/1.1/");
-			__namespaceManager.AddNamespace ("sy", "http://purl.org/rss/1.0/modules/syndication/");
-			__namespaceManager.AddNamespace ("admin", "http://webns.net/mvcb/");
-			__namespaceManager.AddNamespace ("rdf", "http://www.w3.org/1999/02/22-rdf-syntax-ns#");
-			__namespaceManager.AddNamespace (String.Empty, "http://purl.org/rss/1.0/");
-			__namespaceManager.AddNamespace ("__defns", "http://purl.org/rss/1.0/");
+			XmlNamespaceManager namespaceManager = new XmlNamespaceManager (document.NameTable);
+			namespaceManager.AddNamespace ("dc", "http://purl.org/dc/elements/1.1/");
+			namespaceManager.AddNamespace ("sy", "http://purl.org/rss/1.0/modules/syndication/");
+			namespaceManager.AddNamespace ("admin", "http://webns.net/mvcb/");
+			namespaceManager.AddNamespace ("rdf", "http://www.w3.org/1999/02/22-rdf-syntax-ns#");
+			namespaceManager.AddNamespace (String.Empty, "http://purl.org/rss/1.0/");
+			namespaceManager.AddNamespace ("__defns", "http://purl.org/rss/1.0/");
 			ChannelInformation information = new ChannelInformation();
 			XmlElement documentElement = document.DocumentElement;
-			// If there is no channel element, __node is null and the generatorAgent lookup below
+			// If there is no channel element, channel is null and the generatorAgent lookup below
 			// throws.
-			XmlElement __node = (XmlElement)documentElement.SelectSingleNode ("//__defns:channel", __namespaceManager);
-			information.title = XmlUtils.getNodeText (__node, "__defns:title", __namespaceManager);
-			information.link = XmlUtils.getNodeText (__node, "__defns:link", __namespaceManager);
-			information.description = XmlUtils.getNodeText (__node, "__defns:description", __namespaceManager);
-			information.language = XmlUtils.getNodeText (__node, "__defns:language", __namespaceManager);
-			information.creator = XmlUtils.getNodeText (__node, "dc:creator", __namespaceManager);
-			information.date = XmlUtils.getNodeDateTime (__node, "dc:date", __namespaceManager);
-			XmlNode __generatorAgentNode = __node.SelectSingleNode ("admin:generatorAgent", __namespaceManager);
-			information.generatorAgent = XmlUtils.getAttributeValue (__generatorAgentNode, "resource", "http://www.w3.org/1999/02/22-rdf-syntax-ns#");
+			XmlElement channel = (XmlElement)documentElement.SelectSingleNode ("//__defns:channel", namespaceManager);
+			information.title = XmlUtils.getNodeText (channel, "__defns:title", namespaceManager);
+			information.link = XmlUtils.getNodeText (channel, "__defns:link", namespaceManager);
+			information.description = XmlUtils.getNodeText (channel, "__defns:description", namespaceManager);
+			information.language = XmlUtils.getNodeText (channel, "__defns:language", namespaceManager);
+			information.creator = XmlUtils.getNodeText (channel, "dc:creator", namespaceManager);
+			information.date = XmlUtils.getNodeDateTime (channel, "dc:date", namespaceManager);
+			XmlNode generatorAgentNode = channel.SelectSingleNode ("admin:generatorAgent", namespaceManager);
+			information.generatorAgent = XmlUtils.getAttributeValue (generatorAgentNode, "resource", "http://www.w3.org/1999/02/22-rdf-syntax-ns#");
 			// This format gives no update schedule here, so an hourly default is used.
 			information.updatePeriod = ChannelInformation.UpdatePeriodEnum.Hour;
 			information.updateFrequency = 1;
