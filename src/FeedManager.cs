@@ -43,14 +43,14 @@ namespace FeedExpress
 				// Cached entries come back without a subscription back-reference. The first
 				// non-null read fills it in once, and the flag stops later reads from walking
 				// every entry again.
-				IDictionary mFeeds = (IDictionary)mCache.getAll ((ICacheable)mSubscription);
-				if(!this.hasInitializedSubscriptionReferences && mFeeds != null)
+				IDictionary cachedFeeds = (IDictionary)mCache.getAll ((ICacheable)mSubscription);
+				if(!this.hasInitializedSubscriptionReferences && cachedFeeds != null)
 				{
-					foreach(FeedEntry feed in mFeeds.Values)
+					foreach(FeedEntry feed in cachedFeeds.Values)
 						feed.subscription = this.mSubscription;
 					this.hasInitializedSubscriptionReferences = true;
 				}
-				return mFeeds;
+				return cachedFeeds;
 			}
 		}
 
@@ -296,7 +296,7 @@ namespace FeedExpress
 				NewFeeds (this.mSubscription, EventArgs.Empty);
 		}
 
-		public IRssReader IRssReader
+		public IRssReader rssReader
 		{
 			get {return mRssReader;}
 		}

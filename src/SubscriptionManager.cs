@@ -355,9 +355,9 @@ namespace FeedExpress {
       foreach(Subscription subscription in mSubscriptions.Values) {
         IDictionary result = subscription.search(searchFor);
         if (result != null) {
-          foreach(FeedEntry foundFeeds in result.Values) {
-            if (!searchSubscription.feedManager.feeds.Contains(foundFeeds.cacheKey))
-              searchSubscription.feedManager.feeds.Add(foundFeeds.cacheKey, foundFeeds);
+          foreach(FeedEntry foundFeed in result.Values) {
+            if (!searchSubscription.feedManager.feeds.Contains(foundFeed.cacheKey))
+              searchSubscription.feedManager.feeds.Add(foundFeed.cacheKey, foundFeed);
           }
         }
       }

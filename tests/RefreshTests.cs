@@ -32,12 +32,12 @@ namespace FeedExpress.Tests
 			Subscription subscription = create(url);
 			Assert.Null(TestSupport.refresh(subscription));
 
-			Assert.IsType(readerType, subscription.feedManager.IRssReader);
+			Assert.IsType(readerType, subscription.feedManager.rssReader);
 			Assert.Equal(2, CacheFactory.getInstance().getCacheHandler().getAll(subscription).Count);
 			FeedEntry entry = (FeedEntry)subscription.feedManager.feeds[TestSupport.LINK + "First%20entry"];
 			Assert.Equal("First entry", entry.title);
 			Assert.Equal("About First entry", entry.description);
-			ChannelInformation information = subscription.feedManager.IRssReader.readInformation(XmlUtils.loadXml(new Uri(url)));
+			ChannelInformation information = subscription.feedManager.rssReader.readInformation(XmlUtils.loadXml(new Uri(url)));
 			Assert.Equal("Channel " + format, information.title);
 			// The channel information of each format can be kept in a hash table.
 			Assert.True(new Hashtable {{information, url}}.ContainsKey(information));
