@@ -43,7 +43,7 @@ namespace FeedExpress
 				// Cached entries come back without a subscription back-reference. The first
 				// non-null read fills it in once, and the flag stops later reads from walking
 				// every entry again.
-				IDictionary cachedFeeds = (IDictionary)mCache.getAll ((ICacheable)mSubscription);
+				IDictionary cachedFeeds = (IDictionary)mCache.getAll (mSubscription);
 				if(!this.hasInitializedSubscriptionReferences && cachedFeeds != null)
 				{
 					foreach(FeedEntry feed in cachedFeeds.Values)
@@ -66,11 +66,11 @@ namespace FeedExpress
 
 		public void saveCompleteFeedCache() {mCache.saveCache();}
 
-		public void clearCache() {mCache.clear((ICacheable)mSubscription);}
+		public void clearCache() {mCache.clear(mSubscription);}
 
 		public int getUnreadCount()
 		{
-			IDictionary feeds = (IDictionary)mCache.getAll((ICacheable)mSubscription);
+			IDictionary feeds = (IDictionary)mCache.getAll(mSubscription);
 			int unread = 0;
 
 			if(feeds == null)
@@ -109,7 +109,7 @@ namespace FeedExpress
 		{
 			// Unlike getUnreadCount, there is no null check, so a subscription with nothing cached
 			// throws here.
-			IDictionary feeds = (IDictionary)mCache.getAll ((ICacheable)mSubscription);
+			IDictionary feeds = (IDictionary)mCache.getAll (mSubscription);
 			foreach (FeedEntry feed in feeds.Values) 
 			{
 				feed.isRead = true;
@@ -118,7 +118,7 @@ namespace FeedExpress
 
 		public void markAllAsUnRead()
 		{
-			IDictionary feeds = (IDictionary)mCache.getAll ((ICacheable)mSubscription);
+			IDictionary feeds = (IDictionary)mCache.getAll (mSubscription);
 			foreach (FeedEntry feed in feeds.Values) 
 			{
 				feed.isRead = false;

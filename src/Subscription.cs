@@ -109,7 +109,7 @@ namespace FeedExpress {
       // Interval is in milliseconds; getUpdateInterval must return a positive value, as
       // System.Timers.Timer rejects zero or negative intervals even when the timer is to be
       // disabled.
-      mTimer.Interval = (double)mChannelInfo.getUpdateInterval();
+      mTimer.Interval = mChannelInfo.getUpdateInterval();
       // A frequency of zero or less switches automatic refresh off.
       mTimer.Enabled = (mChannelInfo.updateFrequency > 0);
     }

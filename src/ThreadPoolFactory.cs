@@ -21,7 +21,7 @@ namespace FeedExpress {
     /// returns true.
     /// </summary>
     public bool queueUserWorkItem(ThreadStart callBack, object data, string info) {
-      Thread t = new Thread(new ThreadStart(callBack));
+      Thread t = new Thread(callBack);
       t.IsBackground = true;
       t.Name = info;
       t.Start();

@@ -92,7 +92,7 @@ namespace FeedExpress
 
 				XmlUtils.addTextNode(subscription, "AdditionalInformation", sub.additionalInformation);
 
-				XmlElement channel = (XmlElement) XmlUtils.addNode(subscription, "ChannelInformation");
+				XmlElement channel = XmlUtils.addNode(subscription, "ChannelInformation");
 
 				XmlUtils.addTextNode(channel, "Creator", sub.channelInformation.creator);
 				XmlUtils.addTextNode(channel, "Date", sub.channelInformation.date.ToString());

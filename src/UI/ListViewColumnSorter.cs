@@ -68,8 +68,8 @@ namespace FeedExpress.UI
             else
             {
                 // Throws if an item has fewer subitems than the sort column index requires.
-                xValue = listviewX.SubItems[(int)mColumnToSort].Text;
-                yValue = listviewY.SubItems[(int)mColumnToSort].Text;
+                xValue = listviewX.SubItems[mColumnToSort].Text;
+                yValue = listviewY.SubItems[mColumnToSort].Text;
             }
             
             // Date cells go through DateTime.Parse, which uses the current culture and throws
