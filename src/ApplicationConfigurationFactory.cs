@@ -35,8 +35,7 @@ namespace FeedExpress
 				{ 
 					using (Stream stream = new FileStream(applicationConfigurationFilePath, FileMode.Open))
 					{
-						ApplicationConfiguration cfg  = (ApplicationConfiguration)formatter.Deserialize(stream);
-						return cfg;
+						return (ApplicationConfiguration)formatter.Deserialize(stream);
 					}
 				}
 				catch (Exception ex)

@@ -159,10 +159,9 @@ namespace FeedExpress
 						IFormatter formatter = new BinaryFormatter();
 						using (Stream stream = new FileStream(mCacheUri.LocalPath, FileMode.Open))
 						{
-							Hashtable localCacheCopy = (Hashtable)formatter.Deserialize(stream);
 							// Callers here lock the instance, so the table needs no synchronized
 							// wrapper, which Mono can't serialize at the next save.
-							mInternalCache = localCacheCopy;
+							mInternalCache = (Hashtable)formatter.Deserialize(stream);
 						}
 					} 
 					catch (Exception ex) 

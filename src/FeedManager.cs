@@ -160,9 +160,8 @@ namespace FeedExpress
 		/// </summary>
 		private void ThreadPoolCallback() 
 		{
-			Thread current = Thread.CurrentThread;
 			// Lowest priority keeps background parsing from starving the UI.
-			current.Priority = ThreadPriority.Lowest;
+			Thread.CurrentThread.Priority = ThreadPriority.Lowest;
 			mNewFeedsSinceLastRefresh.Clear();
 			if(log.IsDebugEnabled)
 				log.Debug ("<--- Handling Request for Url: " + subscription.url + " --->");

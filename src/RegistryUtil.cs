@@ -27,8 +27,7 @@ namespace FeedExpress
 		
 		public static RegistryKey getRegistryKey(RegistryKey root, string key, bool writeAble) 
 		{
-			RegistryKey registryKey = root.OpenSubKey(key, writeAble);
-			return registryKey;
+			return root.OpenSubKey(key, writeAble);
 		}
 
 		public static void addProgramToRun(string programName, string programPath)

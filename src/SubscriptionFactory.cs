@@ -57,8 +57,7 @@ namespace FeedExpress {
     /// An instance of the new subscription manager
     /// </returns>
     public SubscriptionManager createManager() {
-      SubscriptionManager manager = new SubscriptionManager();
-      return manager;
+      return new SubscriptionManager();
     }
 
     /// <summary>

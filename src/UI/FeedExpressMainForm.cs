@@ -1806,8 +1806,7 @@ namespace FeedExpress.UI
 		/// <param name="node"></param>
 		private void updateSubscriptionText(Subscription subscription, TreeNode node)
 		{
-			TreeNode n = node;
-			n.Text = subscription.channelInformation.title + " (" + subscription.feedManager.getUnreadCount() + "/" + subscription.feedManager.feeds.Count + ")";
+			node.Text = subscription.channelInformation.title + " (" + subscription.feedManager.getUnreadCount() + "/" + subscription.feedManager.feeds.Count + ")";
 		}
 
 		private void sendFeedback()
