@@ -88,13 +88,10 @@ namespace FeedExpress {
     /// </param>
     public Subscription(string url, ChannelInformation channelInformation, string additionalInformation) : this() {
       mUrl = url;
-      mChannelInfo = channelInformation;
       // The supplied channel information is taken over and pointed back at this subscription; the
       // one made by this() is dropped but still holds a handler to this instance.
-      mChannelInfo.subscription = this;
-      mChannelInfo.UpdateSettingsChanged += new EventHandler(OnUpdateSettingsChanged);
+      this.channelInformation = channelInformation;
       mAdditionalInformation = additionalInformation;
-      setTimer();
     }
 
     #region Timer events
