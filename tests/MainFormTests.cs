@@ -64,6 +64,8 @@ namespace FeedExpress.Tests
 			Subscription subscription = subscribe(form, "exit", "Kept channel", "Kept entry");
 			TestSupport.field<ApplicationConfiguration>(form, "appConfig").refreshAllOnStartup = false;
 			form.Close();
+			// Closing releases the tray icon (disposing drops its Icon); left to the finalizer, it kept the process running.
+			Assert.Null(TestSupport.field<NotifyIcon>(form, "mainNotifyIcon").Icon);
 
 			// The next run loads the saved cache and saves it again at its exit.
 			new FeedCache(CacheFactory.getInstance().getCacheHandler().cacheUri).saveCache();

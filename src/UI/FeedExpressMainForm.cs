@@ -1956,6 +1956,7 @@ namespace FeedExpress.UI
 		private void FeedExpressMainForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			uninitApplication();
+			mainNotifyIcon.Dispose();
 		}
 
 		private void mainMenuExit_Click(object sender, System.EventArgs e)
